@@ -48,6 +48,7 @@ namespace ZenviNo
             AddRow("输入图像", linkControls1, 10);
             dataGridView1.SetBounds(660, 40, 190, 300);
             dataGridView1.RowHeadersWidth = 30;
+            dataGridView1.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             dataGridView1.Columns.Add("LinkValue", "X");
             dataGridView1.Columns.Add("LinkValue1", "Y");
             Controls.Add(dataGridView1);
