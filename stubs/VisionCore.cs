@@ -155,8 +155,7 @@ namespace Kintai.VisionCore
                     continue;
                 using (var pen = new Pen(Color.FromName(obj.Value), 1 / scale))
                     foreach (var line in xld.Lines)
-                        if (line.Length > 1)
-                            e.Graphics.DrawLines(pen, line);
+                        e.Graphics.DrawLines(pen, line);
             }
         }
     }
