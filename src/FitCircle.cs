@@ -41,7 +41,7 @@ namespace ZenviNo
         {
             try
             {
-
+                Image = null;
                 if (unitCell == null)
                 {
                     unitCell = GetJoeName();
@@ -140,7 +140,7 @@ namespace ZenviNo
         {
             try
             {
-
+                AddOutPutParam("模块运行状态", DataType.Bool.ToString(), false);
                 GetImage();
                 if (Image == null)
                 {
@@ -148,8 +148,8 @@ namespace ZenviNo
                     return false;
                 }
                 
-                // Three entries are the minimum for a circle, though collinear points still yield
-                // an empty centre later.
+                // Three entries are the minimum for a circle; collinear points yield an empty
+                // centre and fail the step below.
                 if (fitCicleOlsit.Count < 3)
                 {
                     UI_Out.M_instance.Output("拟合圆至少需要三个点", System.Drawing.Color.Red);
@@ -194,6 +194,11 @@ namespace ZenviNo
                 }
 
                 var TheNeedCenter = FitCenter(Planepoint);
+                if (TheNeedCenter.IsEmpty)
+                {
+                    UI_Out.M_instance.Output("拟合圆的点共线，无法拟合", System.Drawing.Color.Red);
+                    return false;
+                }
 
                 if (FitCirclexld == null)
                     FitCirclexld = new HXLDCont();
@@ -224,8 +229,6 @@ namespace ZenviNo
                         UI_FitCircle.Instance.cTextBox3.TextStr = radiu.ToString("0.000");
                     }
                 }
-                // The run-status output is written only on success or in the catch; the early
-                // false returns above leave any previous value.
                 AddOutPutParam("模块运行状态", DataType.Bool.ToString(), true);
                 return true;
             }

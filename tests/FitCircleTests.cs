@@ -74,6 +74,11 @@ public class FitCircleTests
         Assert.Equal("1.000", UI_FitCircle.Instance.cTextBox2.TextStr);
         Assert.Equal("1.414", UI_FitCircle.Instance.cTextBox3.TextStr);
         Assert.Equal(true, Cthread.FindJobByName("Step").GeOutPutParamByName("模块运行状态", DataType.Bool));
+
+        // A later run without the image neither uses the last one nor leaves the status true.
+        UI_FitCircle.Instance.linkControls1.Text = "";
+        Assert.Contains("输入图像有误", Fails(tool));
+        Assert.Equal(false, Cthread.FindJobByName("Step").GeOutPutParamByName("模块运行状态", DataType.Bool));
     }
 
     [Fact]
@@ -90,6 +95,10 @@ public class FitCircleTests
         tool = NewTool("EmptyCell");
         Link("Image", "V0", "V1", "V2", null, "V4", "V5");
         Assert.Contains("拟合圆输入坐标点不规范", Fails(tool));
+
+        tool = NewTool("Collinear");
+        Link("Image", "V0", "V1", "V2", "V3", "V0", "V1");
+        Assert.Contains("拟合圆的点共线，无法拟合", Fails(tool));
     }
 
     [Fact]
