@@ -19,12 +19,6 @@ namespace ZenviNo
         internal Dictionary<int, FitCicleOp> fitCicleOlsit = new Dictionary<int, FitCicleOp>();
 
         [NonSerialized]
-        object sender = new object();
-
-        [NonSerialized]
-        object sender1 = new object();
-
-        [NonSerialized]
         Cthread unitCell;
 
         [NonSerialized]
@@ -50,8 +44,7 @@ namespace ZenviNo
                 if (Linkstring != null)
                 {
                     var type = UI_FitCircle.Instance.linkControls1.DataType;
-                    sender = unitCell.GeOutPutParamByName(Linkstring, type);
-                    Image = (HImage)sender;
+                    Image = (HImage)unitCell.GeOutPutParamByName(Linkstring, type);
                 }
                 if (Image != null)
                 {
