@@ -165,23 +165,19 @@ namespace ZenviNo
 
                     // LinkValue1 becomes Y and LinkValue becomes X of the point; the cross below
                     // is drawn at (LinkValue, LinkValue1).
-                    double v = (double)Param1;
-                    float v1 = (float)(v);
+                    double x = (double)Param;
+                    double y = (double)Param1;
 
-                    double v3 = (double)Param;
-                    float v4 = (float)(v3);
-
-                    PointF pPoint = new PointF(v4, v1);
-                    Planepoint.Add(pPoint);
+                    Planepoint.Add(new PointF((float)x, (float)y));
                     if (UI_FitCircle.Instance.Visible)
                     {
-                        HXLDCont DispRectanlen1 = new HXLDCont();
-                        DispRectanlen1.GenCrossContourXld(v3, v, 10, 0);
+                        HXLDCont pointCross = new HXLDCont();
+                        pointCross.GenCrossContourXld(x, y, 10, 0);
                         // Only draw when this step belongs to the job selected in the tree, so
                         // another job's run does not overwrite the shown image.
                         if (unitCell.jobName == Cthread.FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text).jobName)
                         {
-                            UI_FitCircle.Instance.hWindow_Final1.DispObj(DispRectanlen1, "blue");
+                            UI_FitCircle.Instance.hWindow_Final1.DispObj(pointCross, "blue");
                         }
                     }
                 }
@@ -211,12 +207,12 @@ namespace ZenviNo
                 FitCirclexld.GenCircleContourXld(TheNeedCenter.X, TheNeedCenter.Y, radiu, 0, 6.28318, "positive", 1);
                 if (UI_FitCircle.Instance.Visible)
                 {
-                    HXLDCont DispRectanlen2 = new HXLDCont();
-                    DispRectanlen2.GenCrossContourXld(TheNeedCenter.X, TheNeedCenter.Y, 20, 0);
+                    HXLDCont centerCross = new HXLDCont();
+                    centerCross.GenCrossContourXld(TheNeedCenter.X, TheNeedCenter.Y, 20, 0);
                     if (unitCell.jobName == Cthread.FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text).jobName)
                     {
                         UI_FitCircle.Instance.hWindow_Final1.DispObj(FitCirclexld, "green");
-                        UI_FitCircle.Instance.hWindow_Final1.DispObj(DispRectanlen2, "red");
+                        UI_FitCircle.Instance.hWindow_Final1.DispObj(centerCross, "red");
                         UI_FitCircle.Instance.cTextBox1.TextStr = TheNeedCenter.X.ToString("0.000");
                         UI_FitCircle.Instance.cTextBox2.TextStr = TheNeedCenter.Y.ToString("0.000");
                         UI_FitCircle.Instance.cTextBox3.TextStr = radiu.ToString("0.000");
