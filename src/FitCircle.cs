@@ -196,11 +196,7 @@ namespace ZenviNo
                 // (0,0),(2,0),(0,2) give centre (1,1), radius 1.414.
                 double mOffset1 = Planepoint[0].X - TheNeedCenter.X;
                 double mOffset2 = Planepoint[0].Y - TheNeedCenter.Y;
-
-                double d = Math.Pow(mOffset1, 2);
-                double mOffset = Math.Pow(mOffset2, 2);
-                double mPow = d + mOffset;
-                double radiu = Math.Sqrt(mPow);
+                double radiu = Math.Sqrt(Math.Pow(mOffset1, 2) + Math.Pow(mOffset2, 2));
 
                 // 6.28318 approximates a full turn in radians; resolution 1 sets contour point
                 // spacing.
